@@ -17,7 +17,7 @@ namespace KNmPprorWCF
         public static System.ServiceModel.ServiceHost Abrir(int puerto, string nombre)
         {
             System.ServiceModel.ServiceHost host = new System.ServiceModel.ServiceHost(typeof(Servicio));
-            host.AddServiceEndpoint(typeof(KNmPprorBD.ServiceReference.IKNmPprorWCF), new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None), "net.tcp://localhost:" + puerto + "/" + nombre);
+            host.AddServiceEndpoint(typeof(KNmPprorBD.ServiceReference.IKNmPprorWCF), new System.ServiceModel.NetTcpBinding(), "net.tcp://localhost:" + puerto + "/" + nombre);
             host.Open();
             return host;
         }

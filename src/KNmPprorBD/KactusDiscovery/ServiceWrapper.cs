@@ -6,7 +6,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            System.ServiceModel.ChannelFactory<T> fabrica = new System.ServiceModel.ChannelFactory<T>(new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            System.ServiceModel.ChannelFactory<T> fabrica = new System.ServiceModel.ChannelFactory<T>(new System.ServiceModel.NetTcpBinding(), "net.tcp://" + valueA + "/" + valueB);
             Channel = fabrica.CreateChannel();
         }
     }
