@@ -467,7 +467,6 @@ namespace KNmPprorBD
         {
             if (com != null)
             {
-                #region Done
                 if (((System.ServiceModel.IClientChannel)com).State == System.ServiceModel.CommunicationState.Faulted)
                 {
                     ((System.ServiceModel.IClientChannel)com).Abort();
@@ -477,7 +476,6 @@ namespace KNmPprorBD
                 {
                     ((System.ServiceModel.IClientChannel)com).Close();
                 }
-                #endregion
             }
         }
 
