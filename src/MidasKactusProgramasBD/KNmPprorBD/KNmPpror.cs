@@ -329,8 +329,7 @@ namespace KNmPprorBD
         {
             try
             {
-                DateTime fecha_servidor = com.BuscarFechaServidor();
-                return fecha_servidor;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -408,9 +407,7 @@ namespace KNmPprorBD
             {
                 object[] datain = (object[])pDataIN;
 
-                int retorno = com.GenerarRMT(datain);
-
-                return retorno;
+                return com.GenerarRMT(datain);
             }
             catch (System.ServiceModel.FaultException ex)
             {
