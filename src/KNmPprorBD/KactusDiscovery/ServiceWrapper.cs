@@ -4,9 +4,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
-            System.ServiceModel.ChannelFactory<T> fabrica = new System.ServiceModel.ChannelFactory<T>(new System.ServiceModel.NetTcpBinding(), "net.tcp://" + valueA + "/" + valueB);
+            System.ServiceModel.ChannelFactory<T> fabrica = new System.ServiceModel.ChannelFactory<T>(new System.ServiceModel.NetTcpBinding(), "net.tcp://" + servidor + "/" + servicio);
             Channel = fabrica.CreateChannel();
         }
     }

@@ -20,12 +20,12 @@ namespace KNmPprorBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_servicio;
 
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -242,11 +242,11 @@ namespace KNmPprorBD
         #endregion
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPprorWCF>(valueA, valueB)).Channel;
+            g_servidor = servidor;
+            g_servicio = servicio;
+            com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPprorWCF>(servidor, servicio)).Channel;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
