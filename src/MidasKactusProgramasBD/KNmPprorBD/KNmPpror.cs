@@ -379,9 +379,9 @@ namespace KNmPprorBD
             try
             {
                 object[] pArrProg = (object[])pArrPrograma;
-                object[] pDataout;
-                com.BuscarPathProgramaArreglo(pArrProg, pStParams, pStTipUsua, pStCodUsua, out pDataout);
-                pDataOUT = pDataout;
+                object[] data_out;
+                com.BuscarPathProgramaArreglo(pArrProg, pStParams, pStTipUsua, pStCodUsua, out data_out);
+                pDataOUT = data_out;
             }
             catch (System.ServiceModel.FaultException ex)
             {
